@@ -62,7 +62,7 @@ namespace QuizQuest
         /// <summary>
         /// Current Game State
         /// </summary>
-        private GameState state = GameState.StartMenu;
+        private GameState state = GameState.Initialising;
 
         /// <summary>
         /// Handles players logging in and out
@@ -121,7 +121,7 @@ namespace QuizQuest
         protected override void Update(GameTime gameTime)
         {
             // Update player login as long as we are fully initialised
-            if (this.state != GameState.StartMenu && this.state != GameState.Loading)
+            if (this.state != GameState.StartMenu && this.state != GameState.Loading && this.state != GameState.Initialising)
             {
                 this.playerManager.Update(gameTime);
             }

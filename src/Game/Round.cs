@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuizQuest.Content;
-using QuizQuest.Tools;
-using QuizQuest.World;
 
 namespace QuizQuest.Game
 {

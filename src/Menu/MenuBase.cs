@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using QuizQuest.Core;
-using QuizQuest.Tools;
 using QuizQuest.Content;
 using System;
 using System.Collections.Generic;

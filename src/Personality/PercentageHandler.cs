@@ -18,7 +18,7 @@ namespace QuizQuest.Personality
         {
             switch (personality)
             {
-                case PersonalityTypes.Generic:
+                case PersonalityTypes.None:
                     return GenericVerdict(percentage);
                 case PersonalityTypes.OldFashioned:
                     return OldFashionedVerdict(percentage);
