@@ -359,9 +359,10 @@ namespace QuizQuest
                     this.state = newState;
                     break;
                 case GameState.Initialising:
-                    // The worker thread may set StartMenu before the next line sets Initialising.
-                    this.LoadAndInitialise(false);
+                    // State is set before the reload starts, so the worker thread's StartMenu comes
+                    // last.
                     this.state = newState;
+                    this.LoadAndInitialise(false);
                     break;
                 case GameState.MainMenu:
                     // Just in case a sign out has occurred we need to reset the main player before showing the main menu

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using QuizQuest.Core;
+using QuizQuest.Stubs;
 using Xunit;
 
 namespace QuizQuest.Tests
@@ -16,6 +19,7 @@ namespace QuizQuest.Tests
     {
         private static readonly Lazy<GameHost> shared = new Lazy<GameHost>(() => new GameHost());
         private readonly ConcurrentQueue<System.Action> actions = new ConcurrentQueue<System.Action>();
+        private readonly Dictionary<PlayerIndex, VirtualGamePad> pads = new Dictionary<PlayerIndex, VirtualGamePad>();
         private long frames;
 
         public static GameHost Shared
@@ -43,17 +47,60 @@ namespace QuizQuest.Tests
             thread.IsBackground = true;
             thread.Start();
             created.Wait();
+            // Four virtual pads, read as PlayerIndex One to Four in attach order: the game registers
+            // each before the next is attached.
+            for (var index = PlayerIndex.One; index <= PlayerIndex.Four; index++)
+            {
+                var pad = index;
+                OnGameThread(() => pads[pad] = VirtualGamePad.Attach());
+                Frames(2);
+            }
             WaitFor(() => State == GameState.StartMenu, 60);
+        }
+
+        /// <summary>
+        /// Holds the button for a little game time: face buttons act on release, the D-pad on press.
+        /// </summary>
+        public void Press(PlayerIndex pad, Buttons button)
+        {
+            Hold(pad, button, true);
+            Frames(10);
+            Hold(pad, button, false);
+            Frames(3);
+        }
+
+        public void Hold(PlayerIndex pad, Buttons button, bool down)
+        {
+            OnGameThread(() => pads[pad].Set(button, down));
+        }
+
+        public void Stick(PlayerIndex pad, float x, float y)
+        {
+            OnGameThread(() => pads[pad].SetLeftStick(x, y));
+            Frames(3);
+            OnGameThread(() => pads[pad].SetLeftStick(0, 0));
+            Frames(3);
+        }
+
+        /// <summary>
+        /// Back to the start screen with the game's objects rebuilt, as the main menu's Back does.
+        /// </summary>
+        public void Restart()
+        {
+            OnGameThread(() => Game.GetType().GetMethod("OnNewGameState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, new object[] { GameState.Initialising }));
+            WaitFor(() => State == GameState.StartMenu);
+        }
+
+        public void ToMainMenu(PlayerIndex main = PlayerIndex.One)
+        {
+            Restart();
+            Press(main, Buttons.Start);
+            WaitFor(() => State == GameState.MainMenu);
         }
 
         public GameState State
         {
-            get { return Field<GameState>(Game, "state"); }
-        }
-
-        public static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            get { return Game.Field<GameState>("state"); }
         }
 
         public static void WaitFor(Func<bool> condition, double seconds = 20)
@@ -108,6 +155,27 @@ namespace QuizQuest.Tests
                     action();
                 Interlocked.Increment(ref host.frames);
             }
+        }
+    }
+
+    public static class Fields
+    {
+        /// <summary>
+        /// Reads a private field, to see what the game's own code decided.
+        /// </summary>
+        public static T Field<T>(this object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        public static void SetField(this object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
+        }
+
+        public static object Call(this object owner, string name, params object[] arguments)
+        {
+            return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, arguments);
         }
     }
 

@@ -358,9 +358,8 @@ namespace QuizQuest.Game
 
             Thread.Sleep(Randomiser.Int(highestVote * 250));
 
-            // Upper bound is Count - 1, so the draw appears to treat the maximum as inclusive to
-            // reach every tied answer.
-            var index = Randomiser.Int(highestAnswers.Count - 1);
+            // The upper bound is exclusive, so every tied answer can be drawn.
+            var index = Randomiser.Int(highestAnswers.Count);
             return highestAnswers[index];
         }
 
