@@ -17,86 +17,8 @@ namespace QuizQuest.Tests
     /// Each screen's job, played with the stand-in pads on the one game of this process.
     /// </summary>
     [Collection("Game")]
-    public class ScreenTests
+    public class ScreenTests : GameTests
     {
-        private const PlayerIndex One = PlayerIndex.One;
-        private const PlayerIndex Two = PlayerIndex.Two;
-        private const PlayerIndex Three = PlayerIndex.Three;
-        private readonly GameHost host = GameHost.Shared;
-
-        private int MainMenuOption
-        {
-            get { return Convert.ToInt32(host.Game.Field<MainMenu>("mainMenu").Field<object>("selectedOption")); }
-        }
-
-        private GameSelect GameSelect
-        {
-            get { return host.Game.Field<GameSelect>("gameSelect"); }
-        }
-
-        private GameManager GameManager
-        {
-            get { return host.Game.Field<GameManager>("gameManager"); }
-        }
-
-        private Round CurrentRound
-        {
-            get { return GameManager.Field<QuestManager>("questManager").CurrentRound; }
-        }
-
-        private string ResultMessage
-        {
-            get { return host.Game.Field<GameEnded>("gameEnded").Field<string>("finalMessage"); }
-        }
-
-        private void Wait(GameState state)
-        {
-            GameHost.WaitFor(() => host.State == state);
-        }
-
-        /// <summary>
-        /// From the main menu to the lobby of the named quest, at the given checkpoint.
-        /// </summary>
-        private void ToLobby(string quest, int checkpoint = 0)
-        {
-            host.Press(One, Buttons.A);
-            Wait(GameState.GameSelect);
-            while (GameSelect.Field<List<Quest>>("loadedQuests")[GameSelect.Field<int>("selectedQuest")].Name != quest)
-                host.Press(One, Buttons.DPadRight);
-            if (checkpoint > 0)
-            {
-                host.Press(One, Buttons.Y);
-                for (var i = 0; i < checkpoint; i++)
-                    host.Press(One, Buttons.DPadDown);
-            }
-            host.Press(One, Buttons.A);
-            Wait(GameState.ControllerSelect);
-        }
-
-        private void StartQuest(string quest, int checkpoint, params PlayerIndex[] pads)
-        {
-            host.ToMainMenu();
-            ToLobby(quest, checkpoint);
-            foreach (var pad in pads)
-                host.Press(pad, Buttons.A);
-            host.Press(One, Buttons.Start);
-            Wait(GameState.GameQuestion);
-        }
-
-        /// <summary>
-        /// Waits for the round to take votes and returns the answers it offers.
-        /// </summary>
-        private List<Buttons> AwaitAnswering(int roundId)
-        {
-            GameHost.WaitFor(() => CurrentRound.ID == roundId && GameManager.Field<object>("currentPhase").ToString() == "Answering");
-            return GameManager.Field<GameScreen>("gameScreen").Field<List<Buttons>>("enabledAnswers");
-        }
-
-        private Dictionary<PlayerIndex, Buttons> Votes
-        {
-            get { return GameManager.Field<Dictionary<PlayerIndex, Buttons>>("playerAnswers"); }
-        }
-
         [Fact]
         public void StartOnAPadMakesItTheMainPlayerAndOpensTheMainMenu()
         {
@@ -317,22 +239,9 @@ namespace QuizQuest.Tests
             QuestResults results = null;
             StartQuest("Halloween Quiz", 0, One, Two, Three);
             GameManager.OnQuestComplete += r => results = r;
-            var asked = new List<int>();
             // Pads One to Three vote right (true) or wrong (false) in each of the three rounds.
-            var rounds = new[] { new[] { true, true, true }, new[] { true, true, false }, new[] { true, false, false } };
+            var asked = PlayQuiz(new[] { true, true, true }, new[] { true, true, false }, new[] { true, false, false });
 
-            foreach (var votes in rounds)
-            {
-                var round = CurrentRound;
-                AwaitAnswering(round.ID);
-                asked.Add(round.ID);
-                for (var pad = One; pad <= Three; pad++)
-                    host.Press(pad, round.AvailableAnswers.Single(a => a.Value.Score > 0 == votes[(int)pad]).Key);
-                if (asked.Count < 3)
-                    GameHost.WaitFor(() => CurrentRound != round);
-            }
-
-            Wait(GameState.GameResult);
             Assert.Equal(3, asked.Distinct().Count());
             // Two rounds of three went right: each player scores a point a right answer and a
             // bonus point for backing the group's right answer.

@@ -14,21 +14,23 @@ namespace QuizQuest.Players
         public event Action OnMainPlayerLogOut;
         public event Action<PlayerIndex> OnPlayerLogOut;
         public event Action<PlayerIndex> OnPlayerLogIn;
-        private bool subscribed = false;
+        private static ProfileManager subscribed;
 		
         public PlayerIndex? MainPlayerIndex = null;
 
         public ProfileManager(Microsoft.Xna.Framework.Game game)
             : base(game)
         {
-            // The flag is per instance and always false here, so every new ProfileManager adds
-            // another pair of handlers to the static sign-in events.
-            if (!subscribed)
+            // Only the newest ProfileManager follows the static sign-in events, so the one a reload
+            // replaces no longer acts for its old main player.
+            if (subscribed != null)
             {
-                SignedInGamer.SignedIn += SignedInGamer_SignedIn;
-                SignedInGamer.SignedOut += SignedInGamer_SignedOut;
-                subscribed = true;
+                SignedInGamer.SignedIn -= subscribed.SignedInGamer_SignedIn;
+                SignedInGamer.SignedOut -= subscribed.SignedInGamer_SignedOut;
             }
+            SignedInGamer.SignedIn += SignedInGamer_SignedIn;
+            SignedInGamer.SignedOut += SignedInGamer_SignedOut;
+            subscribed = this;
 
             if (profilesByIndex == null)
             {

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using QuizQuest.Core;
+using QuizQuest.Menu;
+using QuizQuest.Menu.FrontEnd;
+using QuizQuest.Players;
+using Xunit;
+
+namespace QuizQuest.Tests
+{
+    /// <summary>
+    /// Gamers signed in through the gamer-services stand-in, as the game sees them.
+    /// </summary>
+    [Collection("Game")]
+    public class ProfileTests : GameTests
+    {
+        private static readonly Color Grey = new Color(128, 128, 128);
+
+        private void SignIn(PlayerIndex pad, string gamertag)
+        {
+            host.OnGameThread(() => SignedInGamer.SignIn(pad, gamertag));
+            GameHost.WaitFor(() => ProfileManager.Profile(pad)?.GotProfile == true);
+        }
+
+        private void SignOut(params PlayerIndex[] pads)
+        {
+            host.OnGameThread(() => Array.ForEach(pads, pad => SignedInGamer.SignOut(pad)));
+        }
+
+        /// <summary>
+        /// Draws the screen as the game does, into an 800x480 picture, and reads one pixel.
+        /// </summary>
+        private Color Pixel(MenuBase screen, int x, int y)
+        {
+            var pixels = new Color[800 * 480];
+            host.OnGameThread(() =>
+            {
+                var device = host.Game.GraphicsDevice;
+                using var target = new RenderTarget2D(device, 800, 480);
+                using var batch = new SpriteBatch(device);
+                device.SetRenderTarget(target);
+                batch.Begin();
+                screen.Draw(batch);
+                batch.End();
+                device.SetRenderTarget(null);
+                target.GetData(pixels);
+            });
+            return pixels[y * 800 + x];
+        }
+
+        [Fact]
+        public void TheLobbyShowsASignedInPadWithItsProfileAndAnEmptyPadAsAGuest()
+        {
+            try
+            {
+                host.ToMainMenu();
+                host.OnGameThread(() =>
+                {
+                    var profile = SignedInGamer.SignIn(Two, "Ada").GetProfile();
+                    profile.GamerScore = 120;
+                    profile.Motto = "Hello";
+                });
+                GameHost.WaitFor(() => ProfileManager.Profile(Two)?.GotProfile == true);
+                ToLobby("Halloween Quiz");
+
+                var lobby = host.Game.Field<ControllerSelect>("controllerSelect");
+                var shown = ProfileManager.Profile(Two);
+                Assert.Equal(("Ada", 120, "Hello"), (shown.Name, shown.GamerScore, shown.Motto));
+                // Pad Two's column shows the gamer picture, pad Three's its blue guest icon.
+                Assert.Equal(Grey, Pixel(lobby, 320, 151));
+                Assert.Equal(new Color(40, 80, 220), Pixel(lobby, 480, 167));
+            }
+            finally
+            {
+                SignOut(Two);
+            }
+        }
+
+        [Fact]
+        public void QuizResultsRankASignedInPlayerByGamertag()
+        {
+            try
+            {
+                SignIn(One, "Ada");
+                StartQuest("Halloween Quiz", 0, One, Two);
+
+                PlayQuiz(new[] { true, true }, new[] { true, true }, new[] { true, true });
+
+                Assert.EndsWith("1.  Ada [6 points]" + Environment.NewLine + "2.  Player 2 [6 points]", ResultMessage);
+            }
+            finally
+            {
+                SignOut(One);
+            }
+        }
+
+        [Fact]
+        public void OnlyTheMainPlayerSigningOutReturnsToTheStartScreen()
+        {
+            try
+            {
+                // A main player of an earlier visit to the menus is no longer the main player.
+                host.ToMainMenu(Two);
+                host.ToMainMenu(One);
+                SignIn(One, "Ada");
+                SignIn(Two, "Bo");
+                var menu = host.Game.Field<MainMenu>("mainMenu");
+
+                SignOut(Two);
+                host.Frames(10);
+                Assert.Equal(GameState.MainMenu, host.State);
+
+                SignOut(One);
+                Wait(GameState.StartMenu);
+                Assert.NotSame(menu, host.Game.Field<MainMenu>("mainMenu"));
+            }
+            finally
+            {
+                SignOut(One, Two);
+            }
+        }
+
+        [Fact]
+        public void BuyGameInTrialModeReportsThatTheMarketplaceCannotBeReached()
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            try
+            {
+                host.ToMainMenu();
+                var menu = host.Game.Field<MainMenu>("mainMenu");
+                // The yellow Y hint stands above the bottom right corner in trial mode only.
+                Assert.Equal(new Color(220, 200, 40), Pixel(menu, 724, 414));
+                Guide.IsTrialMode = false;
+                Assert.NotEqual(new Color(220, 200, 40), Pixel(menu, 724, 414));
+                Guide.IsTrialMode = true;
+
+                Console.SetOut(output);
+                host.Press(Two, Buttons.Y);
+                Assert.Equal("", output.ToString());
+
+                SignIn(Two, "Bo");
+                host.Press(Two, Buttons.Y);
+                Assert.Contains("Bo" + Environment.NewLine + "Unable to purchase the game." + Environment.NewLine + "No marketplace can be reached.", output.ToString());
+                Assert.True(Guide.IsTrialMode);
+                Assert.Equal(GameState.MainMenu, host.State);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+                Console.SetOut(console);
+                SignOut(Two);
+            }
+        }
+    }
+}
