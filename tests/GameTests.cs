@@ -94,6 +94,12 @@ namespace QuizQuest.Tests
             get { return GameManager.Field<Dictionary<PlayerIndex, Buttons>>("playerAnswers"); }
         }
 
+        protected void BothVote(Buttons answer)
+        {
+            host.Press(One, answer);
+            host.Press(Two, answer);
+        }
+
         /// <summary>
         /// Plays the quiz's rounds, each pad voting right (true) or wrong (false) in its turn, and
         /// returns the rounds asked.

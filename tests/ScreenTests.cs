@@ -187,16 +187,13 @@ namespace QuizQuest.Tests
             AwaitAnswering(2);
             host.Press(One, Buttons.A);
             Assert.Equal(new[] { Buttons.A, Buttons.B, Buttons.X }, AwaitAnswering(1));
-            host.Press(One, Buttons.X);
-            host.Press(Two, Buttons.X);
+            BothVote(Buttons.X);
 
             // The corridor uses the key up.
             AwaitAnswering(4);
-            host.Press(One, Buttons.B);
-            host.Press(Two, Buttons.B);
+            BothVote(Buttons.B);
             Assert.Equal(new[] { Buttons.A, Buttons.B }, AwaitAnswering(1));
-            host.Press(One, Buttons.B);
-            host.Press(Two, Buttons.B);
+            BothVote(Buttons.B);
 
             Wait(GameState.GameResult);
             Assert.StartsWith("A guard hears you", ResultMessage);
@@ -208,8 +205,7 @@ namespace QuizQuest.Tests
             StartQuest("The Locked Room", 1, One, Two);
 
             AwaitAnswering(4);
-            host.Press(One, Buttons.A);
-            host.Press(Two, Buttons.A);
+            BothVote(Buttons.A);
 
             Wait(GameState.GameResult);
             Assert.EndsWith("You escaped!", ResultMessage);
