@@ -20,10 +20,15 @@ namespace QuizQuest.Tests
     {
         private static readonly Color Grey = new Color(128, 128, 128);
 
-        private void SignIn(PlayerIndex pad, string gamertag)
+        /// <summary>
+        /// Signs the gamer in and waits for the game to fetch the profile, which it returns.
+        /// </summary>
+        private GamerProfile SignIn(PlayerIndex pad, string gamertag)
         {
-            host.OnGameThread(() => SignedInGamer.SignIn(pad, gamertag));
+            GamerProfile profile = null;
+            host.OnGameThread(() => profile = SignedInGamer.SignIn(pad, gamertag).GetProfile());
             GameHost.WaitFor(() => ProfileManager.Profile(pad)?.GotProfile == true);
+            return profile;
         }
 
         private void SignOut(params PlayerIndex[] pads)
@@ -58,13 +63,9 @@ namespace QuizQuest.Tests
             try
             {
                 host.ToMainMenu();
-                host.OnGameThread(() =>
-                {
-                    var profile = SignedInGamer.SignIn(Two, "Ada").GetProfile();
-                    profile.GamerScore = 120;
-                    profile.Motto = "Hello";
-                });
-                GameHost.WaitFor(() => ProfileManager.Profile(Two)?.GotProfile == true);
+                var profile = SignIn(Two, "Ada");
+                profile.GamerScore = 120;
+                profile.Motto = "Hello";
                 ToLobby("Halloween Quiz");
 
                 var lobby = host.Game.Field<ControllerSelect>("controllerSelect");
