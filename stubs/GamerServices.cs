@@ -1,7 +1,8 @@
 // Stand-in for the Xbox LIVE gamer services (sign-in and marketplace), which these machines do not
 // have. Only the members the game calls are here. Nobody is signed in at start; SignedInGamer.SignIn
 // and SignOut sign gamers in and out for a test's own call. The game stays in trial mode (unpaid)
-// unless a test sets Guide.IsTrialMode, and no marketplace can be reached.
+// unless a test sets Guide.IsTrialMode, and no marketplace can be reached. Profiles can be fetched
+// unless a test sets SignedInGamer.ProfilesUnreachable; a disposed profile can no longer be read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,6 +98,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public PlayerIndex PlayerIndex { get; private set; }
 
+        public static bool ProfilesUnreachable { get; set; }
+
         public bool IsSignedInToLive
         {
             get { return false; }
@@ -109,6 +112,10 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public GamerProfile GetProfile()
         {
+            if (ProfilesUnreachable)
+            {
+                throw new InvalidOperationException("The profile service cannot be reached.");
+            }
             return profile;
         }
 
@@ -157,13 +164,25 @@ namespace Microsoft.Xna.Framework.GamerServices
         private static readonly byte[] BlankPicture = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAEAAAABACAIAAAAlC+aJAAAAS0lEQVR42u3PMQ0AAAwDoEqv9ErYvQQckD4XAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAYHLAB8+AWnmfUycAAAAAElFTkSuQmCC");
 
-        public float Reputation { get; set; }
+        private bool disposed;
+        private float reputation;
+        private int gamerScore;
+        private GamerZone gamerZone;
+        private string motto = string.Empty;
 
-        public int GamerScore { get; set; }
+        public float Reputation { get { return Read(reputation); } set { reputation = value; } }
 
-        public GamerZone GamerZone { get; set; }
+        public int GamerScore { get { return Read(gamerScore); } set { gamerScore = value; } }
 
-        public string Motto { get; set; } = string.Empty;
+        public GamerZone GamerZone { get { return Read(gamerZone); } set { gamerZone = value; } }
+
+        public string Motto { get { return Read(motto); } set { motto = value; } }
+
+        private T Read<T>(T value)
+        {
+            ObjectDisposedException.ThrowIf(disposed, this);
+            return value;
+        }
 
         public Stream GetGamerPicture()
         {
@@ -172,6 +191,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public void Dispose()
         {
+            disposed = true;
         }
     }
 }

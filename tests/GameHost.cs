@@ -69,6 +69,17 @@ namespace QuizQuest.Tests
             Frames(3);
         }
 
+        /// <summary>
+        /// Presses and releases the button on every given pad in the same updates.
+        /// </summary>
+        public void PressTogether(Buttons button, params PlayerIndex[] together)
+        {
+            OnGameThread(() => Array.ForEach(together, pad => pads[pad].Set(button, true)));
+            Frames(10);
+            OnGameThread(() => Array.ForEach(together, pad => pads[pad].Set(button, false)));
+            Frames(3);
+        }
+
         public void Hold(PlayerIndex pad, Buttons button, bool down)
         {
             OnGameThread(() => pads[pad].Set(button, down));

@@ -67,7 +67,7 @@ namespace QuizQuest.Tests
         [Fact]
         public void TheGroupScoreStopsAtZeroAndThePercentageIsOfTheBestScoresOnOffer()
         {
-            var manager = Manager(Buttons.A);
+            var manager = Manager(Buttons.A, Buttons.A);
             var round = new Round(1, "Round", "Choose", RoundType.Normal);
             round.AddAnswer(new Answer("Bad", 0, -5));
             round.AddAnswer(new Answer("Good", 0, 2));
@@ -77,6 +77,8 @@ namespace QuizQuest.Tests
             manager.Call("CalculateRoundScore", round, Buttons.A);
             Assert.Equal(0, manager.Field<int>("groupScore"));
             Assert.Equal(0, PercentScore(manager));
+            // Both players are tied below zero, and either can be the star.
+            Assert.Equal(2, Enumerable.Range(0, 50).Select(i => manager.Call("GetStarPlayer")).Distinct().Count());
 
             manager.SetField("playerAnswers", new Dictionary<PlayerIndex, Buttons> { { PlayerIndex.One, Buttons.B } });
             manager.SetField("selectedAnswer", Buttons.B);

@@ -74,7 +74,8 @@ namespace QuizQuest.Tests
         {
             host.ToMainMenu();
             ToLobby(quest, checkpoint);
-            foreach (var pad in pads)
+            // The main pad is ready already.
+            foreach (var pad in pads.Where(pad => pad != One))
                 host.Press(pad, Buttons.A);
             host.Press(One, Buttons.Start);
             Wait(GameState.GameQuestion);
@@ -94,10 +95,12 @@ namespace QuizQuest.Tests
             get { return GameManager.Field<Dictionary<PlayerIndex, Buttons>>("playerAnswers"); }
         }
 
+        /// <summary>
+        /// Pads One and Two vote in the same update.
+        /// </summary>
         protected void BothVote(Buttons answer)
         {
-            host.Press(One, answer);
-            host.Press(Two, answer);
+            host.PressTogether(answer, One, Two);
         }
 
         /// <summary>

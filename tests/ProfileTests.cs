@@ -82,6 +82,26 @@ namespace QuizQuest.Tests
         }
 
         [Fact]
+        public void APadWhoseProfileCannotBeFetchedShowsItsGamertagWithTheGuestIcon()
+        {
+            try
+            {
+                host.ToMainMenu();
+                SignedInGamer.ProfilesUnreachable = true;
+                host.OnGameThread(() => SignedInGamer.SignIn(Three, "Cy"));
+                ToLobby("Halloween Quiz");
+
+                Assert.Equal(("Cy", false), (ProfileManager.Profile(Three).Name, ProfileManager.Profile(Three).GotProfile));
+                Assert.Equal(new Color(40, 80, 220), Pixel(host.Game.Field<ControllerSelect>("controllerSelect"), 480, 167));
+            }
+            finally
+            {
+                SignedInGamer.ProfilesUnreachable = false;
+                SignOut(Three);
+            }
+        }
+
+        [Fact]
         public void QuizResultsRankASignedInPlayerByGamertag()
         {
             try

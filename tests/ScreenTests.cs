@@ -152,10 +152,12 @@ namespace QuizQuest.Tests
             ToLobby("Halloween Quiz");
             var ready = host.Game.Field<ControllerSelect>("controllerSelect").Field<Dictionary<PlayerIndex, bool>>("players");
 
+            Assert.Equal(new[] { true, false, false, false }, ready.Values);
             host.Press(Two, Buttons.A);
             Assert.True(ready[Two]);
             host.Press(Two, Buttons.A);
-            Assert.False(ready[Two]);
+            host.Press(One, Buttons.A);
+            Assert.False(ready[Two] || ready[One]);
             host.Press(One, Buttons.Start);
             Assert.Equal(GameState.ControllerSelect, host.State);
 
@@ -183,10 +185,11 @@ namespace QuizQuest.Tests
             Assert.Equal(Buttons.A, Votes[One]);
             host.Press(Two, Buttons.A);
 
-            // A round with one answer goes on at the first vote.
+            // A round with one answer goes on at the first vote, once when both vote in one update.
             AwaitAnswering(2);
-            host.Press(One, Buttons.A);
+            BothVote(Buttons.A);
             Assert.Equal(new[] { Buttons.A, Buttons.B, Buttons.X }, AwaitAnswering(1));
+            Assert.Equal(new[] { "key" }, GameManager.Field<List<string>>("inventory"));
             BothVote(Buttons.X);
 
             // The corridor uses the key up.

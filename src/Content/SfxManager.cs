@@ -147,6 +147,7 @@ namespace QuizQuest.Content
             {
                 if (liveSoundEffects[i].State == SoundState.Stopped)
                 {
+                    liveSoundEffects[i].Dispose();
                     liveSoundEffects.RemoveAt(i);
                     i--;
                 }

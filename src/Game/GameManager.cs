@@ -25,8 +25,9 @@ namespace QuizQuest.Game
         #region Nested classes
 
         /// <summary>
-        /// Processing and Results are only set by the worker thread; Nothing is a gap between
-        /// resolving a round and setting up the next, during which Update and Draw do nothing.
+        /// Processing is set as resolution starts, Results only by the worker thread; Nothing is a
+        /// gap between resolving a round and setting up the next, during which Update and Draw do
+        /// nothing.
         /// </summary>
         private enum StagePhase
         {
@@ -223,7 +224,8 @@ namespace QuizQuest.Game
 
         private void OnPlayerVote(PlayerIndex index, Buttons answer)
         {
-            if (players.ContainsKey(index))
+            // Votes that come after resolution has started, later in the same update, are ignored.
+            if (players.ContainsKey(index) && currentPhase == StagePhase.Answering)
             {
                 // A vote counts only once per player and only for an answer this round offers
                 // whose condition holds for the current percentage and inventory; anything else
@@ -238,7 +240,9 @@ namespace QuizQuest.Game
                     if (playerAnswers.Count == players.Count || questManager.CurrentRound.AvailableAnswers.Count == 1)
                     {
                         // Runs on a separate thread because resolution sleeps to pace the reveal
-                        // and must not block Update and Draw.
+                        // and must not block Update and Draw; the phase changes here first, so
+                        // resolution starts only once.
+                        currentPhase = StagePhase.Processing;
                         var workerThread = new Thread(() =>
                         {
                             MoveToNextRound();
@@ -435,9 +439,9 @@ namespace QuizQuest.Game
         private PlayerIndex GetStarPlayer()
         {
             var highestScorePlayers = new List<PlayerIndex>();
-            // Starting at 0 means players with negative scores never qualify, and players on 0 tie
-            // with everyone else who has 0.
-            var highestScore = 0;
+            // Starting below every score means the best player qualifies even when all scores are
+            // negative, and players on the best score tie.
+            var highestScore = int.MinValue;
             foreach (var player in players)
             {
                 if (player.Value.Score == highestScore)
@@ -452,7 +456,7 @@ namespace QuizQuest.Game
                 }
             }
 
-            var randomPlayerindex = Randomiser.Int(highestScorePlayers.Count - 1);
+            var randomPlayerindex = Randomiser.Int(highestScorePlayers.Count);
             return highestScorePlayers[randomPlayerindex];
         }
 

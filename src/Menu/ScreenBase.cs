@@ -77,8 +77,8 @@ namespace QuizQuest.Menu
             float heightPos = position.Y - sFont.MeasureString(wrappedText).Y / 2;
             foreach (string str in splitText) {
                 // Each line is centred on its own, so lines of different widths stay centred, and
-                // DrawCentred adds the half-line offset again.
-                DrawCentred(spriteBatch, str, (int)position.X, (int)heightPos, font, col);
+                // on the middle of its own line height.
+                DrawCentred(spriteBatch, str, (int)position.X, (int)(heightPos + sFont.MeasureString(str).Y / 2), font, col);
                 heightPos += sFont.MeasureString(str).Y;
             }
         }

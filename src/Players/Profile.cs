@@ -27,14 +27,12 @@ public class Profile
     public Texture2D Image { get; private set; }
 
     /// <summary>
-    /// The profile is disposed here while still stored, so its properties are read after disposal.
+    /// The profile is kept undisposed, as Rep, GamerScore, GamerZone and Motto read it later.
     /// </summary>
     public void AddProfileDetails(GamerProfile profile, Texture2D pic)
     {
         this.Image = pic;
         this.gamerProfile = profile;
-        profile.Dispose();
-        profile = null;
         this.GotProfile = true;
     }
 

@@ -39,21 +39,24 @@ namespace QuizQuest.Players
 
             // Picks up gamers already signed in before this component existed. Those players get
             // no SignedIn event.
-            foreach (SignedInGamer gamer in Gamer.SignedInGamers)
+            lock (profilesLock)
             {
-                if (!profilesByIndex.ContainsKey(gamer.PlayerIndex))
+                foreach (SignedInGamer gamer in Gamer.SignedInGamers)
                 {
-                    profilesByIndex.Add(gamer.PlayerIndex, new Profile(gamer, gamer.PlayerIndex));
-                    // Fetching the profile and gamer picture blocks, so it runs on its own thread
-                    // to keep it off the game loop.
-                    Thread thread = new Thread(new ThreadStart(() => RetrieveProfileDetails(gamer)));
-                    thread.Start();
-
-                    // Handlers can only be attached after construction, so this check always finds
-                    // no subscribers here.
-                    if (OnPlayerLogIn != null)
+                    if (!profilesByIndex.ContainsKey(gamer.PlayerIndex))
                     {
-                        OnPlayerLogIn(gamer.PlayerIndex);
+                        profilesByIndex.Add(gamer.PlayerIndex, new Profile(gamer, gamer.PlayerIndex));
+                        // Fetching the profile and gamer picture blocks, so it runs on its own thread
+                        // to keep it off the game loop.
+                        Thread thread = new Thread(new ThreadStart(() => RetrieveProfileDetails(gamer)));
+                        thread.Start();
+
+                        // Handlers can only be attached after construction, so this check always finds
+                        // no subscribers here.
+                        if (OnPlayerLogIn != null)
+                        {
+                            OnPlayerLogIn(gamer.PlayerIndex);
+                        }
                     }
                 }
             }
@@ -135,20 +138,29 @@ namespace QuizQuest.Players
 
         private void RetrieveProfileDetails(SignedInGamer gamer)
         {
-            GamerProfile profile = gamer.GetProfile();
+            GamerProfile profile;
+            Texture2D avatar;
+            try
+            {
+                profile = gamer.GetProfile();
 
-            var avatarImage = profile.GetGamerPicture();
-            var avatar = Texture2D.FromStream(Game.GraphicsDevice, avatarImage);
+                using var avatarImage = profile.GetGamerPicture();
+                avatar = Texture2D.FromStream(Game.GraphicsDevice, avatarImage);
+            }
+            catch (Exception)
+            {
+                // A failed fetch leaves the profile without details: its name and default sprite.
+                return;
+            }
 
-            // The player may have signed out while the fetch ran. In that case the profile is
-            // re-added here, so the entry can reappear after sign-out.
+            // The player may have signed out while the fetch ran. In that case the details are
+            // dropped, so no entry reappears after sign-out.
             lock (profilesLock)
             {
-                if (!profilesByIndex.ContainsKey(gamer.PlayerIndex))
+                if (profilesByIndex.ContainsKey(gamer.PlayerIndex))
                 {
-                    profilesByIndex.Add(gamer.PlayerIndex, new Profile(gamer, gamer.PlayerIndex));
+                    profilesByIndex[gamer.PlayerIndex].AddProfileDetails(profile, avatar);
                 }
-                profilesByIndex[gamer.PlayerIndex].AddProfileDetails(profile, avatar);
             }
         }
     }

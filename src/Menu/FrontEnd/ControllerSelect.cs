@@ -33,7 +33,7 @@ namespace QuizQuest.Menu.FrontEnd
 
             for (var i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
-                players.Add(i, false);
+                players.Add(i, i == primaryPlayer);
             }
         }
 

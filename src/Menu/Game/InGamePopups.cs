@@ -47,6 +47,8 @@ public class InGamePopups:ScreenBase
         // is up until the popup is removed.
         if ((DateTime.Now - startTime) > TimeSpan.FromSeconds(duration))
         {
+            // An expired popup is never drawn again, so its box texture is released here.
+            rectangleTexture?.Dispose();
             OnTimerExpired();
             return;
         }
