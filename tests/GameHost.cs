@@ -63,10 +63,7 @@ namespace QuizQuest.Tests
         /// </summary>
         public void Press(PlayerIndex pad, Buttons button)
         {
-            Hold(pad, button, true);
-            Frames(10);
-            Hold(pad, button, false);
-            Frames(3);
+            PressTogether(button, pad);
         }
 
         /// <summary>
