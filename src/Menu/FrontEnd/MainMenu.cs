@@ -35,24 +35,24 @@ public class MainMenu : MenuBase
         
         // The option block takes the lower three sevenths of the screen above the border, each
         // option a third of that height.
-        int titleHeight = 3 * spriteBatch.GraphicsDevice.Viewport.Height / 7;
-        int spacing = titleHeight / 3;
+        int optionsHeight = 3 * spriteBatch.GraphicsDevice.Viewport.Height / 7;
+        int spacing = optionsHeight / 3;
 
-        int y0 = spriteBatch.GraphicsDevice.Viewport.Height - (int) this.ScreenBorder.Y - titleHeight;
-        int num = spriteBatch.GraphicsDevice.Viewport.Width / 2;
+        int optionsTop = spriteBatch.GraphicsDevice.Viewport.Height - (int) this.ScreenBorder.Y - optionsHeight;
+        int centreX = spriteBatch.GraphicsDevice.Viewport.Width / 2;
         
         // The loop bound and the clamp in DoOptionChange both assume the enum's three values in
         // declared order.
-        for (int index = 0; index < 3; ++index)
+        for (int index = 0; index < MenuOptionsCount; ++index)
         {
             if (index == (int) this.selectedOption)
             {
                 string optionName = this.GetOptionName((MainMenu.MenuOptions) index);
-                this.DrawCentred(spriteBatch, optionName, num, y0 + index * spacing, this.DefaultSelectedColor);
-                this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(Buttons.A), new Vector2((float) (num + 100), (float) (y0 + index*spacing)), Color.White);
+                this.DrawCentred(spriteBatch, optionName, centreX, optionsTop + index * spacing, this.DefaultSelectedColor);
+                this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(Buttons.A), new Vector2(centreX + 100, optionsTop + index*spacing), Color.White);
             }
             else
-                this.DrawCentred(spriteBatch, this.GetOptionName((MainMenu.MenuOptions) index), num,  y0 + index * spacing, this.DefaultTextColor);
+                this.DrawCentred(spriteBatch, this.GetOptionName((MainMenu.MenuOptions) index), centreX,  optionsTop + index * spacing, this.DefaultTextColor);
         }
         // The Buy Game prompt is shown only in trial mode, matching the Y handler.
         if (!Guide.IsTrialMode)
@@ -185,12 +185,12 @@ public class MainMenu : MenuBase
     /// </summary>
     private void DoOptionChange(int direction)
     {
-        int num = (int) this.selectedOption + direction;
-        if (num < 0)
-            num = 0;
-        if (num > 2)
-            num = 2;
-        this.selectedOption = (MainMenu.MenuOptions) num;
+        int option = (int) this.selectedOption + direction;
+        if (option < 0)
+            option = 0;
+        if (option > 2)
+            option = 2;
+        this.selectedOption = (MainMenu.MenuOptions) option;
     }
 
     private string GetOptionName(MainMenu.MenuOptions option)

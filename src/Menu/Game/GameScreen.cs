@@ -85,24 +85,24 @@ public class GameScreen : MenuBase
         SpriteFont font = FontManager.Font(Fonts.MenuMain);
         // The sample string has ascenders and descenders, so its height serves as one full text
         // line.
-        float num1 = font.MeasureString("agT1!y").Y;
-        float val2 = num1 + 10f;
+        float lineHeight = font.MeasureString("agT1!y").Y;
+        float rowHeight = lineHeight + 10f;
         // Answer rows start four row heights above the bottom border, one row per possible button.
-        float num2 = (float) ((double) spriteBatch.GraphicsDevice.Viewport.Height - (double) this.ScreenBorder.Y - 4.0 * (double) val2);
+        float rowY = spriteBatch.GraphicsDevice.Viewport.Height - this.ScreenBorder.Y - 4 * rowHeight;
         for (int index = 0; index < this.answerShown.Count; ++index)
         {
             // Only enabled answers take a row, so rows stay packed with no gaps.
             if (this.enabledAnswers.Contains(this.answerShown[index]))
             {
-                this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(this.answerShown[index]), new Vector2((float) (spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(this.answerShown[index]).Width / 2), num2 + num1 / 2f));
-                spriteBatch.DrawString(font, this.currentRound.AvailableAnswers[this.answerShown[index]].Text, new Vector2((float) (spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(this.answerShown[index]).Width * 2), num2), this.DefaultTextColor);
-                num2 += val2;
+                this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(this.answerShown[index]), new Vector2(spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(this.answerShown[index]).Width / 2, rowY + lineHeight / 2f));
+                spriteBatch.DrawString(font, this.currentRound.AvailableAnswers[this.answerShown[index]].Text, new Vector2(spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(this.answerShown[index]).Width * 2, rowY), this.DefaultTextColor);
+                rowY += rowHeight;
             }
         }
         // With a single player the voter column is not drawn.
         if (this.pendingPlayers.Count <= 1)
             return;
-        float y = (float) (this.TopNormalText + 32);
+        float y = this.TopNormalText + 32;
         int x = spriteBatch.GraphicsDevice.Viewport.Width - (int) this.ScreenBorder.X - 48;
         foreach (PlayerIndex pendingPlayer in this.pendingPlayers)
         {
@@ -112,14 +112,14 @@ public class GameScreen : MenuBase
                 // Voters who have answered are drawn gray; the controller sprite stands in when
                 // there is no profile or gamer picture.
                 if (playerAnswers.ContainsKey(pendingPlayer))
-                    this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(pendingPlayer), new Vector2((float) x, y), Color.Gray);
+                    this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(pendingPlayer), new Vector2(x, y), Color.Gray);
                 else
-                    this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(pendingPlayer), new Vector2((float) x, y));
+                    this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(pendingPlayer), new Vector2(x, y));
             }
             else if (playerAnswers.ContainsKey(pendingPlayer))
-                this.DrawCenteredSprite(spriteBatch, profile.Image, new Vector2((float) x, y), Color.Gray);
+                this.DrawCenteredSprite(spriteBatch, profile.Image, new Vector2(x, y), Color.Gray);
             else
-                this.DrawCenteredSprite(spriteBatch, profile.Image, new Vector2((float) x, y));
+                this.DrawCenteredSprite(spriteBatch, profile.Image, new Vector2(x, y));
             y += 80f;
         }
     }
@@ -132,9 +132,9 @@ public class GameScreen : MenuBase
     {
         this.DrawMain(spriteBatch, this.DefaultTextColor, background);
         SpriteFont font = FontManager.Font(Fonts.MenuMain);
-        float num1 = font.MeasureString("agT1!y").Y + 10f;
-        float num2 = (float) ((double) spriteBatch.GraphicsDevice.Viewport.Height - (double) this.ScreenBorder.Y - 4.0 * (double) num1);
-        this.DrawCentred(spriteBatch, "Processing", spriteBatch.GraphicsDevice.Viewport.Width / 2, (int) num2, this.DefaultSelectedColor);
+        float rowHeight = font.MeasureString("agT1!y").Y + 10f;
+        float rowY = spriteBatch.GraphicsDevice.Viewport.Height - this.ScreenBorder.Y - 4 * rowHeight;
+        this.DrawCentred(spriteBatch, "Processing", spriteBatch.GraphicsDevice.Viewport.Width / 2, (int) rowY, this.DefaultSelectedColor);
     }
 
     /// <summary>
@@ -149,11 +149,11 @@ public class GameScreen : MenuBase
     {
         this.DrawMain(spriteBatch, this.DefaultTextColor, background);
         SpriteFont font = FontManager.Font(Fonts.MenuMain);
-        float num1 = font.MeasureString("agT1!y").Y;
-        float val2 = num1 + 10f;
-        float num2 = (float) ((double) spriteBatch.GraphicsDevice.Viewport.Height - (double) this.ScreenBorder.Y - 4.0 * (double) val2);
-        this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(answer), new Vector2((float) (spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(answer).Width / 2), num2 + num1 / 2f));
-        spriteBatch.DrawString(font, answerText, new Vector2((float) (spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(answer).Width * 2), num2), this.DefaultSelectedColor);
+        float lineHeight = font.MeasureString("agT1!y").Y;
+        float rowHeight = lineHeight + 10f;
+        float rowY = spriteBatch.GraphicsDevice.Viewport.Height - this.ScreenBorder.Y - 4 * rowHeight;
+        this.DrawCenteredSprite(spriteBatch, SpriteManager.Sprite(answer), new Vector2(spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(answer).Width / 2, rowY + lineHeight / 2f));
+        spriteBatch.DrawString(font, answerText, new Vector2(spriteBatch.GraphicsDevice.Viewport.Width / 5 + SpriteManager.Sprite(answer).Width * 2, rowY), this.DefaultSelectedColor);
     }
 
     protected override void OnStartReleased(PlayerIndex index)
@@ -199,10 +199,10 @@ public class GameScreen : MenuBase
     {
         this.DrawBackground(spriteBatch, background);
         this.DrawTitle(spriteBatch, this.currentRound.Title, this.DefaultTitleColor);
-        int num1 = spriteBatch.GraphicsDevice.Viewport.Width / 5;
-        int x = spriteBatch.GraphicsDevice.Viewport.Width / 6;
+        int fifthWidth = spriteBatch.GraphicsDevice.Viewport.Width / 5;
+        int sixthWidth = spriteBatch.GraphicsDevice.Viewport.Width / 6;
         string text = this.currentRound.Message.Substring(0, this.descriptionLength);
-        this.DrawBlock(spriteBatch, text, new Vector2((float) (this.pendingPlayers.Count == 1 ? num1 : x), (float) this.TopNormalText), 3 * num1, Fonts.MenuMain, col);
+        this.DrawBlock(spriteBatch, text, new Vector2(this.pendingPlayers.Count == 1 ? fifthWidth : sixthWidth, this.TopNormalText), 3 * fifthWidth, Fonts.MenuMain, col);
         return text;
     }
 
