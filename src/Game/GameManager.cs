@@ -73,7 +73,7 @@ namespace QuizQuest.Game
             questManager.OnQuestComplete += OnQuestCompleteHandler;
 
             gameScreen = new GameScreen();
-            gameScreen.OnPlayerVote += new Action<PlayerIndex, Buttons>(OnPlayerVote);
+            gameScreen.OnPlayerVote += OnPlayerVote;
             gameScreen.OnNewGameState += OnNewGameState;
 
             playerAnswers = new Dictionary<PlayerIndex, Buttons>();
@@ -199,7 +199,7 @@ namespace QuizQuest.Game
 
                 ushort position = 1;
 
-                var sortedPlayers = from Player in players.Values.ToList() orderby Player.Score descending select Player;
+                var sortedPlayers = from player in players.Values orderby player.Score descending select player;
                 foreach (var player in sortedPlayers)
                 {
                     var profile = ProfileManager.Profile(player.Index);
@@ -426,7 +426,7 @@ namespace QuizQuest.Game
                 // becomes 3.
                 if (pair.Value == selectedAnswer && score > 0)
                 {
-                    score++;    // bonus point, yay.
+                    score += BonusPointPlayer;
                 }
 
                 players[pair.Key].AddScore(score);
@@ -456,11 +456,11 @@ namespace QuizQuest.Game
                 }
             }
 
-            var randomPlayerindex = Randomiser.Int(highestScorePlayers.Count);
-            return highestScorePlayers[randomPlayerindex];
+            var randomPlayerIndex = Randomiser.Int(highestScorePlayers.Count);
+            return highestScorePlayers[randomPlayerIndex];
         }
 
-        private void OnNewGameState(GameState newSate)
+        private void OnNewGameState(GameState newState)
         {
             OnQuestComplete(new QuestResults(false, questManager.CurrentQuest, GetStarPlayer(), groupScore, "You quit the game you quitting quitter."));
         }
