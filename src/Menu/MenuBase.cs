@@ -29,7 +29,7 @@ namespace QuizQuest.Menu
             // Create the controllers
             controllers = new Dictionary<PlayerIndex, ControllerHandler>();
             // Handlers are made for all four slots whether or not a pad is connected.
-            for (PlayerIndex i = PlayerIndex.One; (int)i <= (int)PlayerIndex.Four; i++) {
+            for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++) {
                 controllers.Add(i, CreateControllerHandler(i));
             }
         }
@@ -175,7 +175,7 @@ namespace QuizQuest.Menu
         protected virtual void ExitMenu()
         {
             // Remove listeners to all controls
-            for (PlayerIndex p = PlayerIndex.One; (int)p <= (int)PlayerIndex.Four; p++)
+            for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; p++)
             {
                 controllers[p].OnButtonBackReleased -= OnBackReleased;
                 controllers[p].OnButtonStartReleased -= OnStartReleased;

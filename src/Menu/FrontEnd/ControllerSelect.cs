@@ -52,7 +52,7 @@ namespace QuizQuest.Menu.FrontEnd
             int spriteY = spriteBatch.GraphicsDevice.Viewport.Height / 2 - 15;
             const int statusY = 25;
             const int extraY = 50;
-            const int motoY = 75;
+            const int mottoY = 75;
 
             for (var i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
@@ -88,7 +88,7 @@ namespace QuizQuest.Menu.FrontEnd
                     {
                         DrawCenteredSprite(spriteBatch, profile.Image, new Vector2(currentX, spriteY - profile.Image.Height - 10));
                         DrawCentred(spriteBatch, profile.GamerScore.ToString(), currentX, spriteY + extraY, DefaultNoteColor);
-                        DrawCentred(spriteBatch, profile.Motto, currentX, spriteY + motoY, DefaultNoteColor);
+                        DrawCentred(spriteBatch, profile.Motto, currentX, spriteY + mottoY, DefaultNoteColor);
                     }
                     else
                     {
