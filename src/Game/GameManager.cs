@@ -259,8 +259,6 @@ namespace QuizQuest.Game
 
         private void MoveToNextRound()
         {
-            currentPhase = StagePhase.Processing;
-
             selectedAnswer = DetermineAnswer();
 
             // If only 1 answer possible, there is no reason to perform these calculations.
