@@ -19,6 +19,8 @@ namespace QuizQuest.Tests
     public class ProfileTests : GameTests
     {
         private static readonly Color Grey = new Color(128, 128, 128);
+        private static readonly Color GuestBlue = new Color(40, 80, 220);
+        private static readonly Color HintYellow = new Color(220, 200, 40);
 
         /// <summary>
         /// Signs the gamer in and waits for the game to fetch the profile, which it returns.
@@ -73,7 +75,7 @@ namespace QuizQuest.Tests
                 Assert.Equal(("Ada", 120, "Hello"), (shown.Name, shown.GamerScore, shown.Motto));
                 // Pad Two's column shows the gamer picture, pad Three's its blue guest icon.
                 Assert.Equal(Grey, Pixel(lobby, 320, 151));
-                Assert.Equal(new Color(40, 80, 220), Pixel(lobby, 480, 167));
+                Assert.Equal(GuestBlue, Pixel(lobby, 480, 167));
             }
             finally
             {
@@ -92,7 +94,7 @@ namespace QuizQuest.Tests
                 ToLobby("Halloween Quiz");
 
                 Assert.Equal(("Cy", false), (ProfileManager.Profile(Three).Name, ProfileManager.Profile(Three).GotProfile));
-                Assert.Equal(new Color(40, 80, 220), Pixel(host.Game.Field<ControllerSelect>("controllerSelect"), 480, 167));
+                Assert.Equal(GuestBlue, Pixel(host.Game.Field<ControllerSelect>("controllerSelect"), 480, 167));
             }
             finally
             {
@@ -155,9 +157,9 @@ namespace QuizQuest.Tests
                 host.ToMainMenu();
                 var menu = host.Game.Field<MainMenu>("mainMenu");
                 // The yellow Y hint stands above the bottom right corner in trial mode only.
-                Assert.Equal(new Color(220, 200, 40), Pixel(menu, 724, 414));
+                Assert.Equal(HintYellow, Pixel(menu, 724, 414));
                 Guide.IsTrialMode = false;
-                Assert.NotEqual(new Color(220, 200, 40), Pixel(menu, 724, 414));
+                Assert.NotEqual(HintYellow, Pixel(menu, 724, 414));
                 Guide.IsTrialMode = true;
 
                 Console.SetOut(output);
